@@ -1,0 +1,7 @@
+namespace RensaTix.Models
+{
+    public class Usuario
+    {
+        public string Session { get; set; }
+    }
+}

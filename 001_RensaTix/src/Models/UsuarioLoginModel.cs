@@ -1,0 +1,11 @@
+using SQLite;
+
+namespace RensaTix.Models
+{
+    public class UsuarioLoginModel
+    {
+        [PrimaryKey]
+        public string Usuario { get; set; }
+        public string Senha { get; set; }
+    }
+}

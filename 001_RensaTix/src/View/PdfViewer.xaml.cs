@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace RensaTix.View
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PdfViewer : ContentPage
+    {
+        public PdfViewer(string url)
+        {
+            InitializeComponent();
+            WebViewPdf.Source = url;
+        }
+    }
+}
