@@ -133,10 +133,9 @@ namespace RensaTix.Device
 
         static List<TextCell> Rows(ListView list) => list.TemplatedItems.Cast<TextCell>().ToList();
 
-        // The pages a person can touch: the open popup, else the modal page, else the main page's.
+        // The pages a person can touch: the modal page, else the main page's (a popup holds nothing to touch).
         static IEnumerable<Page> Top()
         {
-            if (PopupPage.Stack.Count > 0) return new[] { PopupPage.Stack.Last() };
             var modals = Application.Current.MainPage.Navigation.ModalStack;
             return modals.Count > 0 ? new[] { modals.Last() } : Unfold(Application.Current.MainPage);
         }

@@ -6,7 +6,9 @@ using RensaTix.Device;
 using RensaTix.Helpers;
 using RensaTix.Models;
 using RensaTix.View;
+using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
+using XFComponents.Ext;
 using Xunit;
 
 namespace RensaTix.Tests
@@ -64,6 +66,8 @@ namespace RensaTix.Tests
             Assert.Contains("alert: BRINEZA: Usuário ou senha inválidos.", tela);
             Assert.IsType<Login>(Application.Current.MainPage.Navigation.ModalStack.Single());
             Assert.Contains("button btnEnter: Entrar", tela);
+            Phone.Execute("tap Cancelar");
+            Assert.Empty(Application.Current.MainPage.Navigation.ModalStack);
         }
 
         [Fact]
@@ -124,8 +128,10 @@ namespace RensaTix.Tests
             var fora = Phone.Execute("open https://outro.example/");
             Assert.Contains("error: NotImplementedInReferenceAssemblyException", fora);
             Assert.Contains("(RensaTix.View.WebView)", fora);
+            DependencyService.Get<PopupManager>().LoadingPopup("Carregando...");
             Assert.Contains("(RensaTix.View.WebView)\ntoolbar: Notificações\nweb: https://www.portalhost.example/escola/portal/#!/agenda\n",
                 Phone.Execute("open https://www.portalhost.example/escola/portal/#!/agenda"));
+            Assert.Empty(PopupPage.Stack);
         }
 
         [Fact]
