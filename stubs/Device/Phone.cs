@@ -27,15 +27,16 @@ namespace RensaTix.Device
         public override void OperationStarted() => Interlocked.Increment(ref _pending);
         public override void OperationCompleted() => Interlocked.Decrement(ref _pending);
 
+        static Phone() => MessagingCenter.Subscribe<Page, AlertArguments>(Thread, Page.AlertSignalName, (page, alert) =>
+        {
+            Output.AppendLine($"alert: {alert.Title}: {alert.Message} [{alert.Accept ?? alert.Cancel}]");
+            alert.SetResult(alert.Accept != null);
+        });
+
         /// <summary>Starts the app as Android starts it; returns the first screen.</summary>
         public static string Start(string server = null) => Run(() =>
         {
             Forms.Init(null, null);
-            MessagingCenter.Subscribe<Page, AlertArguments>(Thread, Page.AlertSignalName, (page, alert) =>
-            {
-                Output.AppendLine($"alert: {alert.Title}: {alert.Message} [{alert.Accept ?? alert.Cancel}]");
-                alert.SetResult(alert.Accept != null);
-            });
             if (server != null) GlobalSettings.WebServerUrl = server;
             var launcher = Assembly.Load("RensaTix.Droid").GetTypes()
                 .Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
