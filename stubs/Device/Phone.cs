@@ -162,9 +162,11 @@ namespace RensaTix.Device
                     case Label l when l.Text == name && l.GestureRecognizers.Count > 0:
                         foreach (var g in l.GestureRecognizers.OfType<TapGestureRecognizer>()) g.SendTapped(l);
                         return;
-                    case ListView v when Rows(v).Any(r => r.Text == name):
-                        var row = Rows(v).FindIndex(r => r.Text == name);
-                        ((IListViewController)v).NotifyRowTapped(row, Rows(v)[row]);
+                    case ListView v:
+                        var rows = Rows(v);
+                        var row = rows.FindIndex(r => r.Text == name);
+                        if (row < 0) break;
+                        ((IListViewController)v).NotifyRowTapped(row, rows[row]);
                         return;
                 }
             }

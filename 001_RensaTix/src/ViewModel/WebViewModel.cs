@@ -12,8 +12,8 @@ namespace RensaTix.ViewModel
 
         public WebViewModel()
         {
-            Url = Portal + "?session=" + _httpClientHelper.Session;
-            CmdOpenNotifications = new Command(() => Url = Portal + "?session=" + _httpClientHelper.Session + "#!/notificacoes");
+            Url = PortalComSessao;
+            CmdOpenNotifications = new Command(() => Url = PortalComSessao + "#!/notificacoes");
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -34,5 +34,7 @@ namespace RensaTix.ViewModel
         private static string Portal => GlobalSettings.WebServerUrl.Contains("dev")
             ? "http://dev.portalhost.example/escola/portal/"
             : "https://www.portalhost.example/escola/portal/";
+
+        private string PortalComSessao => Portal + "?session=" + _httpClientHelper.Session;
     }
 }
