@@ -39,15 +39,14 @@ namespace RensaTix.View
         private void WebViewUi_Navigating(object sender, WebNavigatingEventArgs e)
         {
             string extensao = Path.GetExtension(e.Url);
-            // A library link is cancelled and the fixed library address is opened instead; the
-            // checks below still run for the same URL and can push a second page.
+            // A library link is cancelled and the fixed library address is opened instead.
             if (e.Url.Contains("biblioteca"))
             {
                 e.Cancel = true;
                 string urlBiblioteca = "https://www.portalhost.example/escola/biblioteca/";
                 Navigation.PushAsync(new PdfViewer(urlBiblioteca));
             }
-            if (extensao == ".pdf" ||
+            else if (extensao == ".pdf" ||
                 extensao == ".doc"
                 || extensao == ".docx"
                 || extensao == ".ppt"

@@ -62,6 +62,7 @@ namespace LibraryFlex.Helpers.Http
             // Any status other than 200 throws here, before the body is read.
             if (http.StatusCode != HttpStatusCode.OK)
             {
+                http.Dispose();
                 HttpStatusError(http.StatusCode);
             }
 
@@ -102,6 +103,7 @@ namespace LibraryFlex.Helpers.Http
 
             if (http.StatusCode != HttpStatusCode.OK)
             {
+                http.Dispose();
                 HttpStatusError(http.StatusCode);
             }
 
