@@ -4,7 +4,6 @@ using RensaTix.View;
 using RensaTix.ViewModel;
 using SQLite;
 using System;
-using System.CodeDom.Compiler;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -22,8 +21,7 @@ namespace RensaTix
             // Create the saved-login table before building the first page, so that the table
             // exists whenever user selection runs.
             StartDatabases();
-            var paginaInicial = new RensaTix.View.SelecionarUsuario();;
-            MainPage = paginaInicial;
+            MainPage = new SelecionarUsuario();
             _httpClientHelper = DependencyService.Get<HttpClientHelper>();
             _popupManager = DependencyService.Get<XFComponents.Ext.PopupManager>();
         }
@@ -46,7 +44,7 @@ namespace RensaTix
         {
             // Only the main menu holds a session worth rechecking; the user-selection screen is
             // left as it is.
-            if ( MainPage.GetType() == typeof(RensaTix.View.MasterPageView))
+            if ( MainPage.GetType() == typeof(MasterPageView))
             {
                 await _popupManager.LoadingPopup("Carregando...");
                 await CheckLogin();
@@ -61,8 +59,7 @@ namespace RensaTix
             // A result of 0 sends the user back to user selection and clears the stored session.
             if (login.Equals(0))
             {
-                var loginPage = new RensaTix.View.SelecionarUsuario();
-                MainPage = loginPage;
+                MainPage = new SelecionarUsuario();
                 _httpClientHelper.Session = "";
             }
         }
