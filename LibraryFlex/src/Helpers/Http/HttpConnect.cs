@@ -57,16 +57,16 @@ namespace LibraryFlex.Helpers.Http
             // header left by an earlier request.
             Http.DefaultRequestHeaders.Authorization = !String.IsNullOrEmpty(Session) ? new AuthenticationHeaderValue("Bearer", Session) : null;
 
-            var http = await Http.PostAsync(uri, content);
+            var response = await Http.PostAsync(uri, content);
 
             // Any status other than 200 throws here, before the body is read.
-            if (http.StatusCode != HttpStatusCode.OK)
+            if (response.StatusCode != HttpStatusCode.OK)
             {
-                http.Dispose();
-                HttpStatusError(http.StatusCode);
+                response.Dispose();
+                HttpStatusError(response.StatusCode);
             }
 
-            string contentResponse = await http.Content.ReadAsStringAsync();
+            string contentResponse = await response.Content.ReadAsStringAsync();
             HttpConnectResponse responseModel = JsonConvert.DeserializeObject<HttpConnectResponse>(contentResponse);
 
             T retorno;
@@ -99,15 +99,15 @@ namespace LibraryFlex.Helpers.Http
         /// </summary>
         public async Task<T> HttpRequestWsAsync<T>(Uri uri, StringContent content)
         {
-            var http = await Http.PostAsync(uri, content);
+            var response = await Http.PostAsync(uri, content);
 
-            if (http.StatusCode != HttpStatusCode.OK)
+            if (response.StatusCode != HttpStatusCode.OK)
             {
-                http.Dispose();
-                HttpStatusError(http.StatusCode);
+                response.Dispose();
+                HttpStatusError(response.StatusCode);
             }
 
-            string contentResponse = await http.Content.ReadAsStringAsync();
+            string contentResponse = await response.Content.ReadAsStringAsync();
 
             T responseModel = JsonConvert.DeserializeObject<T>(contentResponse);
 
